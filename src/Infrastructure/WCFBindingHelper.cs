@@ -14,7 +14,7 @@ namespace TaldeLix.Infrastructure
         {
             string primaryDatabaseFilePathString = System.Reflection.Assembly.GetExecutingAssembly().Location;
 
-            string TaldeLix_ClientFolder = primaryDatabaseFilePathString.Substring(0, primaryDatabaseFilePathString.LastIndexOf('\\'));
+            string TaldeLix_ClientFolder = primaryDatabaseFilePathString.Substring(0, primaryDatabaseFilePathString.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
             if (System.IO.File.Exists(TaldeLix_ClientFolder + "\\NO_HTTP_COMPRESS.txt"))
             {

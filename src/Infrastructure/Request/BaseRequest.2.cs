@@ -43,6 +43,34 @@ namespace TaldeLix.Infrastructure.Request
         /// </summary>
         string POSID { get; set; }
     }
+    /// <summary>
+    /// 调用DMS主服务的请求
+    /// </summary>
+    public interface IDMSMasterServiceRequest
+    {
+    }
+
+    /// <summary>
+    /// 调用POS主服务的请求
+    /// </summary>
+    public interface IPOSMasterServiceRequest
+    {
+    }
+
+    /// <summary>
+    /// 调用导出服务的请求
+    /// </summary>
+    public interface IExportServiceRequest
+    {
+    }
+
+    /// <summary>
+    /// CMS请求
+    /// </summary>
+    public interface ICMSRequest
+    {
+    }
+
     public enum InstallType
     {
         Client = 0,

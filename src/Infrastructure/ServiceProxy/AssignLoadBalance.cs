@@ -12,12 +12,13 @@ namespace TaldeLix.Infrastructure.ServiceProxy
     {
         public override string GetServiceAddress(string IP, int Port, BaseRequest request)
         {
-            ServiceType serviceType = GetServiceType(request);
+            string serviceType = GetServiceType(request);
 
-            // Falls back to "IP:Port" when the type is none or has no registered endpoints.
-            if (ServiceType.none == serviceType || Services == null || Services.Count == 0 || !diServices.ContainsKey(serviceType))
+            // Falls back to "IP:Port" when there is no type or it has no registered endpoints.
+            if (serviceType == null || Services == null || Services.Count == 0 || !diServices.ContainsKey(serviceType))
                 return String.Format("{0}:{1}", IP, Port);
-            return diServices[serviceType][diIndex[serviceType]];
+            ServiceInfo service = diServices[serviceType][diIndex[serviceType]];
+            return service.IP + ":" + service.Port;
         }
     }
 }

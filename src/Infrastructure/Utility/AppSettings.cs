@@ -12,7 +12,7 @@ namespace TaldeLix.Infrastructure.Utility
         public static string AppConfig(string sSetFileName)
         {
             string strAsmPath = Assembly.GetExecutingAssembly().Location;
-            string dirPath = strAsmPath.Substring(0, strAsmPath.LastIndexOf('\\'));
+            string dirPath = strAsmPath.Substring(0, strAsmPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
             return System.IO.Path.Combine(dirPath, sSetFileName);
         }
 

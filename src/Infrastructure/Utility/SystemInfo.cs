@@ -323,7 +323,7 @@ namespace TaldeLix.Infrastructure.Utility
             int result = -1;
             string sFileContent = string.Empty;   //文件内容
             //上级目录
-            var parentPath = Application.StartupPath.Substring(0, Application.StartupPath.LastIndexOf('\\')) + "\\cloud.kb";
+            var parentPath = Application.StartupPath.Substring(0, Application.StartupPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + "\\cloud.kb";
             var path = parentPath;
             if (!File.Exists(parentPath))
             {
@@ -424,7 +424,7 @@ namespace TaldeLix.Infrastructure.Utility
                     sCode = sCode = GetDiskIndex(true);
                     sLog = "6:" + sCode;
                 }
-                sCode = MD5.MDString(sCode);
+                sCode = FileHelper.GetStringMD5(sCode);
                 MACHINE_CODE = sCode;
                 if (!string.IsNullOrEmpty(sLog))
                 {
@@ -455,7 +455,7 @@ namespace TaldeLix.Infrastructure.Utility
                     sDiskNO = GetMacAddress();
                     sLog = sLog + "4:" + sDiskNO;
                 }
-                sDiskNO = MD5.MDString(sDiskNO);
+                sDiskNO = FileHelper.GetStringMD5(sDiskNO);
                 if (!string.IsNullOrEmpty(sLog))
                 {
                     SysLog.WriteLocalLog(string.Format("取系统机器码：{0}", sLog));

@@ -24,7 +24,7 @@ namespace TaldeLix.Infrastructure.Utility.WCF
             //目前使用固定的动态类型查找BUSINESS.DLL
 
             string primaryDatabaseFilePathString = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            string TaldeLix_ClientFolder = primaryDatabaseFilePathString.Substring(0, primaryDatabaseFilePathString.LastIndexOf('\\'));
+            string TaldeLix_ClientFolder = primaryDatabaseFilePathString.Substring(0, primaryDatabaseFilePathString.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
             string bussinessPath = TaldeLix_ClientFolder + "\\TaldeLix.SYSBusiness.dll";
             if (System.IO.File.Exists(bussinessPath))
             {
