@@ -58,7 +58,7 @@ namespace TaldeLix.Setup
                         {
                             return;
                         }
-                        if (AppSettings.GetValue(settingFile, "ServerIP") == "1")
+                        if (AppSettings.GetValue(settingFile, "POSMode") == "1" || AppSettings.GetValue(settingFile, "POSMode") == "")
                             ip = AppSettings.GetValue(settingFile, "DMSServerIP");
                         else
                             ip = AppSettings.GetValue(settingFile, "LocalServiceIP");
