@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Json;
+using System.Text;
+using TaldeLix.Infrastructure.Model;
+using TaldeLix.Infrastructure.Request;
+using TaldeLix.Infrastructure.Utility;
+using TaldeLix.Setup;
+using Xunit;
+
+namespace TaldeLix.Tests
+{
+    /// <summary>
+    /// DownLoadForm's downloads. wcf.txt beside the library switches them to WCF, so every test that
+    /// downloads stays in this class and none runs at the same time as another.
+    /// </summary>
+    public class DownloadTests : IDisposable
+    {
+        readonly string wcfFlag = AppSettings.AppConfig("wcf.txt");
+        readonly string target = Path.Combine(Path.GetTempPath(), "install-" + Guid.NewGuid(), "app");
+
+        public DownloadTests()
+        {
+            File.Delete(wcfFlag);
+        }
+
+        public void Dispose()
+        {
+            File.Delete(wcfFlag);
+        }
+
+        static List<FileMD5Info> HttpFileList(string type)
+        {
+            string json = HttpRequestHelper.GetHttp("http://127.0.0.1:" + TestServer.UpgradePort + "/?do=l&type=" + type, null, null);
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
+            {
+                return (List<FileMD5Info>)new DataContractJsonSerializer(typeof(List<FileMD5Info>)).ReadObject(stream);
+            }
+        }
+
+        void Download(List<FileMD5Info> files)
+        {
+            var form = new DownLoadForm
+            {
+                Proxy = TestServer.WebProxy(TestServer.ServerPort),
+                InstallPort = TestServer.UpgradePort,
+                DownLoadFiles = files,
+                DownLoadPath = target + "\\"
+            };
+            form.bwDownLoad_DoWork(null, null);
+        }
+
+        void AssertLanded(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                Assert.Equal(File.ReadAllBytes(Path.Combine(TestServer.Folder, "Client", name)), File.ReadAllBytes(Path.Combine(target, name)));
+            }
+        }
+
+        [Fact]
+        public void HttpDownloadLandsEveryFile()
+        {
+            List<FileMD5Info> files = HttpFileList("Client");
+            Assert.Contains(files, f => f.Name == "Big.bin" && f.GZipSize > 204800);
+            Download(files);
+            AssertLanded("Big.bin", Path.Combine("Plugins", "Report.dll"), "TaldeLix.Client.exe");
+        }
+
+        [Fact]
+        public void WcfDownloadLandsEveryFile()
+        {
+            var files = TestServer.WebProxy(TestServer.ServerPort).Execute(new GetInstallFileInfoRequest { InstallType = InstallType.Client });
+            Assert.False(files.IsError, files.ErrorMessage);
+            File.WriteAllText(wcfFlag, "");
+            Download(files.Result);
+            AssertLanded("Big.bin", Path.Combine("Plugins", "Report.dll"), "TaldeLix.Client.exe");
+        }
+
+        [Fact]
+        public void MySqlZipIsExtractedAndServiceConfigured()
+        {
+            string log = Path.Combine(Environment.CurrentDirectory, "cmd.log");
+            File.Delete(log);
+            Download(HttpFileList("POSServer"));
+            Assert.Equal("mysqld", File.ReadAllText(Path.Combine(target, "mysql", "bin", "mysqld.exe")));
+            Assert.Contains("--install K9_MySQL", File.ReadAllText(log));
+            Assert.Contains("net start K9_MySQL", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void NameLeadingOutOfDownloadFolderIsRefused()
+        {
+            var files = new List<FileMD5Info> { new FileMD5Info { Name = "..\\Report.dll", MD5 = "x", GZipSize = 30 } };
+            Assert.Throws<InvalidOperationException>(() => Download(files));
+            Assert.False(File.Exists(Path.Combine(target, "..", "Report.dll")));
+        }
+    }
+}
