@@ -100,7 +100,7 @@ namespace TaldeLix.Setup
             byte[] fileBytes;
             string geturl = "";
             string exePath = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            string exeDir = exePath.Substring(0, exePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+            string exeDir = exePath.Substring(0, exePath.LastIndexOf(Path.DirectorySeparatorChar));
             GZip.CreateDirectory(DownLoadPath);
             int size;
             int offset;

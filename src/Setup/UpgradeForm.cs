@@ -89,7 +89,7 @@ namespace TaldeLix.Setup
 
             Visible = false;
             var strAsmPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            var dirPath = strAsmPath.Substring(0, strAsmPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+            var dirPath = strAsmPath.Substring(0, strAsmPath.LastIndexOf(Path.DirectorySeparatorChar));
             var dlf = new DownLoadForm
             {
                 Proxy = Proxy,

@@ -57,9 +57,9 @@ namespace TaldeLix.Tests
             {
                 Services = new List<ServiceInfo>
                 {
-                    new ServiceInfo { IP = "10.0.0.1", Port = "1", ServiceType = "DMS" },
-                    new ServiceInfo { IP = "10.0.0.2", Port = "2", ServiceType = "DMS", IsMaster = true },
-                    new ServiceInfo { IP = "10.0.0.3", Port = "3", ServiceType = "DMS" },
+                    new ServiceInfo { IP = "127.0.0.1", Port = "1", ServiceType = "DMS" },
+                    new ServiceInfo { IP = "127.0.0.2", Port = "2", ServiceType = "DMS", IsMaster = true },
+                    new ServiceInfo { IP = "127.0.0.3", Port = "3", ServiceType = "DMS" },
                 }
             };
         }
@@ -71,7 +71,7 @@ namespace TaldeLix.Tests
             balance.Services.ForEach(s => s.IsMaster = false);
             var request = new TestConnectServerRequest();
             var addresses = Enumerable.Range(0, 4).Select(i => balance.GetServiceAddress("h", 9, request)).ToList();
-            Assert.Equal(new[] { "10.0.0.2:2", "10.0.0.3:3", "10.0.0.1:1", "10.0.0.2:2" }, addresses);
+            Assert.Equal(new[] { "127.0.0.2:2", "127.0.0.3:3", "127.0.0.1:1", "127.0.0.2:2" }, addresses);
 
             // A POS front end has no POS server in the list: the configured address is used.
             Assert.Equal("h:9", balance.GetServiceAddress("h", 9, new TestConnectServerRequest { UUID = "1-pos" }));
@@ -84,7 +84,7 @@ namespace TaldeLix.Tests
             var balance = CreateBalance();
             for (int i = 0; i < 3; i++)
             {
-                Assert.Equal("10.0.0.2:2", balance.GetServiceAddress("h", 9, new GetUpgradeFileRequest()));
+                Assert.Equal("127.0.0.2:2", balance.GetServiceAddress("h", 9, new GetUpgradeFileRequest()));
             }
         }
 

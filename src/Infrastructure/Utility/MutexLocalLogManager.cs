@@ -31,7 +31,7 @@ namespace TaldeLix.Infrastructure.Utility
         {
 
             string location = Assembly.GetExecutingAssembly().Location;
-            string fullPath2 = location.Substring(0, location.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+            string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
             string path = fullPath2;
 
             string logPath = path + "\\" + filename;

@@ -122,7 +122,7 @@ namespace TaldeLix.Infrastructure.Utility
         public static bool IsWriteLog() 
         {
             string location = Assembly.GetExecutingAssembly().Location;
-            string fullPath2 = location.Substring(0, location.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + @"\AppService.config";
+            string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar)) + @"\AppService.config";
             int NoBugJournalPort = 0;
             int.TryParse(AppSettings.GetValue(fullPath2, "NoBugJournalPort"), out NoBugJournalPort);
 
@@ -217,7 +217,7 @@ namespace TaldeLix.Infrastructure.Utility
             try
             {
                 string location = Assembly.GetExecutingAssembly().Location;
-                string fullPath2 = location.Substring(0, location.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
                 string path = fullPath2;
 
                 string logPath = path + "\\Log\\"+ filename + ".log";
@@ -257,7 +257,7 @@ namespace TaldeLix.Infrastructure.Utility
                 try
                 {
                     string location = Assembly.GetExecutingAssembly().Location;
-                    string fullPath2 = location.Substring(0, location.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                    string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
                     string path = fullPath2;
 
                     string logPath = path + "\\Log\\" + filename + ".log";
@@ -295,7 +295,7 @@ namespace TaldeLix.Infrastructure.Utility
         {
             string fileFullPath = string.Format("Log\\{0}日志_{1}.log", file_Name, DateTime.Now.ToString("yyyy-MM-dd"));
             string location = AppDomain.CurrentDomain.BaseDirectory;
-            string fullPath2 = location.Substring(0, location.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+            string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
             string path = fullPath2;
             string logPath = path + "\\" + fileFullPath;
 
@@ -336,7 +336,7 @@ namespace TaldeLix.Infrastructure.Utility
             {
                 string fileFullPath = string.Format("Log\\{0}日志_{1}.log", file_Name, DateTime.Now.ToString("yyyy-MM-dd"));
                 string location = AppDomain.CurrentDomain.BaseDirectory;
-                string fullPath2 = location.Substring(0, location.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
                 string path = fullPath2;
                 string logPath = path + "\\" + fileFullPath;
 

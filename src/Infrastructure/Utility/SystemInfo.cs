@@ -323,7 +323,7 @@ namespace TaldeLix.Infrastructure.Utility
             int result = -1;
             string sFileContent = string.Empty;   //文件内容
             //上级目录
-            var parentPath = Application.StartupPath.Substring(0, Application.StartupPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + "\\cloud.kb";
+            var parentPath = Application.StartupPath.Substring(0, Application.StartupPath.LastIndexOf(Path.DirectorySeparatorChar)) + "\\cloud.kb";
             var path = parentPath;
             if (!File.Exists(parentPath))
             {
