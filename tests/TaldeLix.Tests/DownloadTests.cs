@@ -85,7 +85,7 @@ namespace TaldeLix.Tests
             File.Delete(log);
             Download(HttpFileList("POSServer"));
             Assert.Equal("mysqld", File.ReadAllText(Path.Combine(target, "mysql", "bin", "mysqld.exe")));
-            Assert.Contains("--install K9_MySQL", File.ReadAllText(log));
+            Assert.Contains("\\mysql\\bin\\mysqld.exe --install K9_MySQL", File.ReadAllText(log));
             Assert.Contains("net start K9_MySQL", File.ReadAllText(log));
         }
 
