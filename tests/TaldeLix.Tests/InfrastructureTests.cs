@@ -51,6 +51,32 @@ namespace TaldeLix.Tests
             Assert.Equal(message, result.Message);
         }
 
+        [Fact]
+        public void UploadFilePathWritesUnderFolderOnly()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "upload-" + Guid.NewGuid());
+            var config = Tuple.Create(Path.Combine(root, "folder") + "\\", "", "", false, false);
+            Assert.True(FileHelper.UploadFilePath("2026\\", "a.txt", new byte[] { 1, 2 }, config).Success);
+            Assert.Equal(new byte[] { 1, 2 }, File.ReadAllBytes(Path.Combine(root, "folder", "2026", "a.txt")));
+
+            Result refused = FileHelper.UploadFilePath("", "..\\out.txt", new byte[] { 3 }, config);
+            Assert.False(refused.Success);
+            Assert.False(File.Exists(Path.Combine(root, "out.txt")));
+        }
+
+        [Fact]
+        public void UploadFilePathCopiesToShareAfterLogon()
+        {
+            string share = Path.Combine(Path.GetTempPath(), "share-" + Guid.NewGuid());
+            Directory.CreateDirectory(share);
+            Result result = FileHelper.UploadFilePath("2026\\", "b.txt", new byte[] { 4 }, Tuple.Create(share, "user", "pass", false, true));
+            Assert.True(result.Success, result.Message);
+            Assert.Equal(new byte[] { 4 }, File.ReadAllBytes(Path.Combine(share, "2026", "b.txt")));
+
+            // A share that cannot be reached: the logon fails and nothing is copied.
+            Assert.False(FileHelper.UploadFilePath("", "c.txt", new byte[] { 5 }, Tuple.Create(share + "-missing", "user", "pass", false, true)).Success);
+        }
+
         private static AverageLoadBalance CreateBalance()
         {
             return new AverageLoadBalance
