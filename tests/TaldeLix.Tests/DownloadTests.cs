@@ -32,8 +32,7 @@ namespace TaldeLix.Tests
 
         static List<FileMD5Info> HttpFileList(string type)
         {
-            string json = HttpRequestHelper.GetHttp("http://127.0.0.1:" + TestServer.UpgradePort + "/?do=l&type=" + type, null, null);
-            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(TestServer.FileListJson(type))))
             {
                 return (List<FileMD5Info>)new DataContractJsonSerializer(typeof(List<FileMD5Info>)).ReadObject(stream);
             }

@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using TaldeLix.Infrastructure.ServiceProxy;
+using TaldeLix.Infrastructure.Utility;
 using TaldeLix.Stubs;
 
 namespace TaldeLix.Tests
@@ -42,6 +43,14 @@ namespace TaldeLix.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        /// <summary>
+        /// A type's file list as the upgrade port gives it (JSON).
+        /// </summary>
+        public static string FileListJson(string type)
+        {
+            return HttpRequestHelper.GetHttp("http://127.0.0.1:" + UpgradePort + "/?do=l&type=" + type, null, null);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using TaldeLix.Infrastructure.Utility;
 using Xunit;
 
 namespace TaldeLix.Tests
@@ -45,8 +44,7 @@ namespace TaldeLix.Tests
         /// </summary>
         private static string ServerList()
         {
-            string list = HttpRequestHelper.GetHttp("http://127.0.0.1:" + TestServer.UpgradePort + "/?do=l&type=Client", null, null);
-            return "\"upgradefiles=" + list.Replace("\"", "'").Replace("\\", "\\\\") + "\"";
+            return "\"upgradefiles=" + TestServer.FileListJson("Client").Replace("\"", "'").Replace("\\", "\\\\") + "\"";
         }
 
         [Fact]
