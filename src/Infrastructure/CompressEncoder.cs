@@ -45,7 +45,7 @@ namespace TaldeLix.Infrastructure
 
         public override Message ReadMessage(ArraySegment<byte> buffer, BufferManager bufferManager, string contentType)
         {
-            ArraySegment<byte> deCompressedSample = DecompressBuffer(buffer, bufferManager);
+            ArraySegment<byte> deCompressedSample = DecompressBuffer(buffer, bufferManager, factory.MaxReceivedMessageSize);
             Message message = this.innserEncoder.ReadMessage(deCompressedSample, bufferManager);
             message.Properties.Encoder = this;
             return message;
@@ -92,7 +92,7 @@ namespace TaldeLix.Infrastructure
         }
 
         static ArraySegment<byte> DecompressBuffer
-            (ArraySegment<byte> buffer, BufferManager bufferManager)
+            (ArraySegment<byte> buffer, BufferManager bufferManager, long maxSize)
         {
             using (MemoryStream memoryStream = new MemoryStream(buffer.Array, buffer.Offset, buffer.Count))
             using (MemoryStream decompressedStream = new MemoryStream())
@@ -109,6 +109,10 @@ namespace TaldeLix.Infrastructure
                             break;
                         decompressedStream.Write(tempBuffer, 0, bytesRead);
                         totalRead += bytesRead;
+                        if (totalRead > maxSize)
+                        {
+                            throw new System.ServiceModel.QuotaExceededException(string.Format("解压后的消息超过最大接收大小{0}。", maxSize));
+                        }
                     }
                 }
                 bufferManager.ReturnBuffer(tempBuffer);

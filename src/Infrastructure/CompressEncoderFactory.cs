@@ -6,10 +6,12 @@ namespace TaldeLix.Infrastructure
     {
         MessageEncodingBindingElement innerMessageEncodingBindingElement;
         CompressEncoder messageEncoder;
+        long maxReceivedMessageSize;
 
-        public CompressEncoderFactory(MessageEncodingBindingElement innerMessageEncodingBindingElement)
+        public CompressEncoderFactory(MessageEncodingBindingElement innerMessageEncodingBindingElement, long maxReceivedMessageSize)
         {
             this.innerMessageEncodingBindingElement = innerMessageEncodingBindingElement;
+            this.maxReceivedMessageSize = maxReceivedMessageSize;
             this.messageEncoder = new CompressEncoder(this);
         }
 
@@ -31,6 +33,14 @@ namespace TaldeLix.Infrastructure
         public MessageEncodingBindingElement InnerMessageEncodingBindingElement
         {
             get { return this.innerMessageEncodingBindingElement; }
+        }
+
+        /// <summary>
+        /// 解压后消息的最大字节数
+        /// </summary>
+        public long MaxReceivedMessageSize
+        {
+            get { return this.maxReceivedMessageSize; }
         }
 
     }

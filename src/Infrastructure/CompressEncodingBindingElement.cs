@@ -6,6 +6,9 @@ namespace TaldeLix.Infrastructure
     public class CompressEncodingBindingElement : MessageEncodingBindingElement
     {
         MessageEncodingBindingElement innerBindingElement;
+        // The transport's MaxReceivedMessageSize, taken when the binding is built; it bounds the
+        // decompressed message as well as the compressed one.
+        long maxReceivedMessageSize = int.MaxValue;
 
         public CompressEncodingBindingElement(MessageEncodingBindingElement innerBindingElement)
         {
@@ -20,12 +23,12 @@ namespace TaldeLix.Infrastructure
 
         public override MessageEncoderFactory CreateMessageEncoderFactory()
         {
-            return new CompressEncoderFactory(this.innerBindingElement);
+            return new CompressEncoderFactory(this.innerBindingElement, this.maxReceivedMessageSize);
         }
 
         public override BindingElement Clone()
         {
-            return new CompressEncodingBindingElement((MessageEncodingBindingElement)this.innerBindingElement.Clone());
+            return new CompressEncodingBindingElement((MessageEncodingBindingElement)this.innerBindingElement.Clone()) { maxReceivedMessageSize = this.maxReceivedMessageSize };
         }
 
         public override T GetProperty<T>(BindingContext context)
@@ -39,12 +42,14 @@ namespace TaldeLix.Infrastructure
 
         public override IChannelFactory<TChannel> BuildChannelFactory<TChannel>(BindingContext context)
         {
+            TakeMaxReceivedMessageSize(context);
             context.BindingParameters.Add(this);
             return context.BuildInnerChannelFactory<TChannel>();
         }
 
         public override IChannelListener<TChannel> BuildChannelListener<TChannel>(BindingContext context)
         {
+            TakeMaxReceivedMessageSize(context);
             context.BindingParameters.Add(this);
             return context.BuildInnerChannelListener<TChannel>();
         }
@@ -53,6 +58,11 @@ namespace TaldeLix.Infrastructure
         {
             context.BindingParameters.Add(this);
             return context.CanBuildInnerChannelListener<TChannel>();
+        }
+
+        void TakeMaxReceivedMessageSize(BindingContext context)
+        {
+            this.maxReceivedMessageSize = context.RemainingBindingElements.Find<TransportBindingElement>().MaxReceivedMessageSize;
         }
     }
 }

@@ -1,5 +1,10 @@
+using System;
 using System.Data;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using TaldeLix.Infrastructure;
 using TaldeLix.Infrastructure.Request;
+using TaldeLix.Infrastructure.Utility;
 using Xunit;
 
 namespace TaldeLix.Tests
@@ -35,6 +40,17 @@ namespace TaldeLix.Tests
             var response = TestServer.WebProxy(TestServer.FreePort()).Execute(new TestConnectServerRequest { ClinetType = 1 });
             Assert.True(response.IsError);
             Assert.False(string.IsNullOrEmpty(response.ErrorMessage));
+        }
+
+        [Fact]
+        public void CompressedMessageLargerThanTransportAllowsIsRefused()
+        {
+            var element = new CompressEncodingBindingElement(new BinaryMessageEncodingBindingElement());
+            element.BuildChannelFactory<IRequestChannel>(new BindingContext(new CustomBinding(new HttpTransportBindingElement { MaxReceivedMessageSize = 4096 }), new BindingParameterCollection()));
+            MessageEncoder encoder = element.CreateMessageEncoderFactory().Encoder;
+            byte[] packed = GZip.CompressBytes(new byte[10000]);
+            Assert.True(packed.Length < 4096);
+            Assert.Throws<QuotaExceededException>(() => encoder.ReadMessage(new ArraySegment<byte>(packed), BufferManager.CreateBufferManager(0, int.MaxValue)));
         }
     }
 }
