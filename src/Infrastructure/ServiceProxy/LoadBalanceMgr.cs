@@ -65,6 +65,7 @@ namespace TaldeLix.Infrastructure.ServiceProxy
             }
             BaseResponse response = null;
             IService channel = null;
+            ChannelFactory<IService> factory = null;
             // The path suffix is used only for HTTP endpoints; TCP addresses ignore it. The
             // default is "/dms", or "/pos" when the entry assembly name contains "POS".
             string urlPara = "/dms";
@@ -118,43 +119,39 @@ namespace TaldeLix.Infrastructure.ServiceProxy
             }
             try
             {
-                // The factory and channel are disposed after every call, so no connection is
-                // reused between requests.
-                using (ChannelFactory<IService> factory = CreateChannelFactory(address, setting.IsWebProxyMode, urlPara))
+                // The factory and channel are closed in finally after every call, so no
+                // connection is reused between requests; on an error the channel is aborted first.
+                factory = CreateChannelFactory(address, setting.IsWebProxyMode, urlPara);
+                channel = factory.CreateChannel();
+                IAsyncResult asyncResult = null;
+                // Outgoing headers can only be added while this scope is active on the
+                // channel.
+                using (var context = new OperationContextScope(channel as IContextChannel))
                 {
-                    using (channel = factory.CreateChannel())
+                    //写入客户端帐套
+                    if (request as IAuthorizeRequest != null)
                     {
-                        IAsyncResult asyncResult = null;
-                        // Outgoing headers can only be added while this scope is active on the
-                        // channel.
-                        using (var context = new OperationContextScope(channel as IContextChannel))
+                        if ((request as IAuthorizeRequest).LoginState != null)
                         {
-                            //写入客户端帐套
-                            if (request as IAuthorizeRequest != null)
-                            {
-                                if ((request as IAuthorizeRequest).LoginState != null)
-                                {
-                                    MessageHeader messageheader = MessageHeader.CreateHeader("AccountName", string.Empty, (request as IAuthorizeRequest).LoginState.AccountName);
-                                    OperationContext.Current.OutgoingMessageHeaders.Add(messageheader);
-                                }
-                            }
-                            var type = request.GetType();
-                            //如果非系统的派生类
-                            if (!type.Assembly.FullName.Contains("TaldeLix"))
-                            {
-                                MessageHeader messageheader = MessageHeader.CreateHeader("Assembly", string.Empty, type.Assembly.FullName);
-                                OperationContext.Current.OutgoingMessageHeaders.Add(messageheader);
-                            }
-                            // The call blocks on End right after Begin, so it behaves
-                            // synchronously.
-                            asyncResult = channel.BeginAsyncExecute(request, null, null);
-                            response = channel.EndAsyncExecute(asyncResult);
-                            // The response's TraceID is read later as a server elapsed-tick count;
-                            // a value that is not numeric parses as 0.
-                            traceID = response.TraceID;
-                            return response;
+                            MessageHeader messageheader = MessageHeader.CreateHeader("AccountName", string.Empty, (request as IAuthorizeRequest).LoginState.AccountName);
+                            OperationContext.Current.OutgoingMessageHeaders.Add(messageheader);
                         }
                     }
+                    var type = request.GetType();
+                    //如果非系统的派生类
+                    if (!type.Assembly.FullName.Contains("TaldeLix"))
+                    {
+                        MessageHeader messageheader = MessageHeader.CreateHeader("Assembly", string.Empty, type.Assembly.FullName);
+                        OperationContext.Current.OutgoingMessageHeaders.Add(messageheader);
+                    }
+                    // The call blocks on End right after Begin, so it behaves
+                    // synchronously.
+                    asyncResult = channel.BeginAsyncExecute(request, null, null);
+                    response = channel.EndAsyncExecute(asyncResult);
+                    // The response's TraceID is read later as a server elapsed-tick count;
+                    // a value that is not numeric parses as 0.
+                    traceID = response.TraceID;
+                    return response;
                 }
             }
             catch (Exception e)
@@ -175,7 +172,7 @@ namespace TaldeLix.Infrastructure.ServiceProxy
                 }
                 catch (Exception ex)
                 {
-                    SysLog.WriteLocalErrLog(string.Format("co.Abort()异常。异常信息：{0}", e.ToString()));
+                    SysLog.WriteLocalErrLog(string.Format("co.Abort()异常。异常信息：{0}", ex.ToString()));
                 }
                 throw e;
             }
@@ -192,9 +189,12 @@ namespace TaldeLix.Infrastructure.ServiceProxy
                 }
                 try
                 {
-                    // Disposing an empty using block closes the channel, and any close error is
-                    // swallowed so it cannot replace the result or the exception.
+                    // Disposing an empty using block closes the channel, then the factory, and any
+                    // close error is swallowed so it cannot replace the result or the exception.
                     using (channel)
+                    {
+                    }
+                    using (factory)
                     {
                     }
                 }
@@ -288,12 +288,14 @@ namespace TaldeLix.Infrastructure.ServiceProxy
         }
 
         /// <summary>
-        /// The channel is wrapped so that a failing Begin call aborts it straight away.
+        /// The channel is wrapped so that a failing Begin call aborts it straight away; its factory
+        /// is released when the channel is closed or aborted.
         /// </summary>
         private IService CreateChannel(string address)
         {
             var factory = GetChannelFactory(address);
             var cs = factory.CreateChannel();
+            ((ICommunicationObject)cs).Closed += (sender, e) => factory.Abort();
             return new ChannelProxy(cs);
         }
         #endregion
