@@ -49,6 +49,10 @@ namespace TaldeLix.Infrastructure
                 CompressEncodingBindingElement compressEncodingBindingElement = new CompressEncodingBindingElement(MsgEncBindingElement);
                 elements.Add(compressEncodingBindingElement);
             }
+            else
+            {
+                elements.Add(MsgEncBindingElement);
+            }
 
             elements.Add(orHttpListenerElement);
 
@@ -121,6 +125,8 @@ namespace TaldeLix.Infrastructure
             ReliableSessionBindingElement reliableSessionBindingElement = new ReliableSessionBindingElement();
             reliableSessionBindingElement.InactivityTimeout = new TimeSpan(0, 1, 0);
             elements.Add(reliableSessionBindingElement);
+
+            elements.Add(MsgEncBindingElement);
 
             elements.Add(tcpListenerElement);
 
