@@ -95,9 +95,8 @@ namespace TaldeLix.Infrastructure.ServiceProxy
                     {
                         ServiceInfo tempService = null;
                         List<ServiceInfo> masterList = Services.Where(s => s.ServiceType == type && s.IsMaster == false).ToList();
-                        if (masterList.Count > 1)
+                        if (masterList.Count > 0)
                         {
-                            masterList = Services.Where(s => s.ServiceType == type).ToList();
                             if (!MasterIndex.ContainsKey(type))
                             {
                                 MasterIndex[type] = 0;

@@ -26,12 +26,13 @@ namespace TaldeLix.Infrastructure.ServiceProxy
         public static void Log(DateTime invokeTime, BaseRequest request, BaseResponse response, long clientElapsed, long serverElapsed)
         {
             // Records are queued only while at least one save callback is set, and the worker
-            // starts on first use.
+            // starts on first use. The record is queued first, so a worker that is just stopping
+            // either sees it or has cleared IsInit for DoWork to start a new one.
             if (SaveAction != null || ServerSaveAction != null)
             {
+                TaskCountQueue.Enqueue(new Tuple<DateTime, BaseRequest, long, long, BaseResponse>(invokeTime, request, clientElapsed, serverElapsed, response));
                 //开启线程
                 DoWork();
-                TaskCountQueue.Enqueue(new Tuple<DateTime, BaseRequest, long, long, BaseResponse>(invokeTime, request, clientElapsed, serverElapsed, response));
             }
         }
 

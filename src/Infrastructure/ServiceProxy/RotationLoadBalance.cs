@@ -13,9 +13,9 @@ namespace TaldeLix.Infrastructure.ServiceProxy
             // Same fallback as the assign strategy: "IP:Port" when nothing is registered.
             if (serviceType == null || Services == null || Services.Count == 0 || !diServices.ContainsKey(serviceType))
                 return String.Format("{0}:{1}", IP, Port);
-            // Picks uniformly from the type's list; a new Random per call seeds from the clock, so
-            // rapid calls may repeat one endpoint.
-            ServiceInfo service = diServices[serviceType][new Random().Next(diServices[serviceType].Count)];
+            // Takes the type's endpoints in turn.
+            ServiceInfo service = diServices[serviceType][diIndex[serviceType]];
+            diIndex[serviceType] = (diIndex[serviceType] + 1) % diServices[serviceType].Count;
             return service.IP + ":" + service.Port;
         }
     }
