@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Microsoft.Win32;
 using TaldeLix.Infrastructure.Model;
 using TaldeLix.Infrastructure.Request;
 using TaldeLix.Infrastructure.ServiceProxy;
@@ -33,6 +34,14 @@ namespace TaldeLix.Tests
             Assert.True(AppSettings.SetValue(file, "ServerIP", "localhost"));
             Assert.Equal("localhost", AppSettings.GetValue(file, "ServerIP"));
             Assert.Equal("", AppSettings.GetValue(file, "ServerPort"));
+            // A path that matches no element stores nothing and says so.
+            Assert.False(AppSettings.SetValue(file, "//appSettings", "//add[@key='ServerPort']", "value", "8088"));
+        }
+
+        [Fact]
+        public void RegistryReadOfMissingKeyGivesDefault()
+        {
+            Assert.Equal("default", SystemInfo.RegReadWrite(false, Registry.CurrentUser, "Software\\TaldeLixTests\\" + Guid.NewGuid(), "Value", "default"));
         }
 
         [Theory]
@@ -75,6 +84,8 @@ namespace TaldeLix.Tests
 
             // A share that cannot be reached: the logon fails and nothing is copied.
             Assert.False(FileHelper.UploadFilePath("", "c.txt", new byte[] { 5 }, Tuple.Create(share + "-missing", "user", "pass", false, true)).Success);
+            // A share whose disk is full: the copy fails, and so does the upload.
+            Assert.False(FileHelper.UploadFilePath("", "full", new byte[100000], Tuple.Create("/dev", "user", "pass", false, true)).Success);
         }
 
         private static AverageLoadBalance CreateBalance()
@@ -139,6 +150,24 @@ namespace TaldeLix.Tests
         }
 
         [Fact]
+        public void QueueTaskHandlerStartsTheWorkersSetBeforeStart()
+        {
+            var together = new Barrier(3);
+            var handler = new QueueTaskHandler<string> { MaxWorkCount = 3, DoWorkAction = s => together.SignalAndWait(5000) };
+            handler.Start();
+            for (int i = 0; i < 3; i++)
+            {
+                handler.EnqueueTask("t");
+                Thread.Sleep(100);
+            }
+            for (int i = 0; i < 100 && together.CurrentPhaseNumber == 0; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.Equal(1, together.CurrentPhaseNumber);
+        }
+
+        [Fact]
         public void SysLogWritesLogFile()
         {
             string text = Guid.NewGuid().ToString();
@@ -146,6 +175,10 @@ namespace TaldeLix.Tests
             string folder = Path.GetDirectoryName(typeof(SysLog).Assembly.Location);
             string log = Path.Combine(folder, "Log", "KBLog_" + DateTime.Now.ToString("yyyy-MM-dd") + ".log");
             Assert.Contains(text, File.ReadAllText(log));
+
+            // A payment reply with braces and no arguments is written as it is.
+            SysLog.WriteLocalAliPayLog("{\"code\":\"" + text + "\"}");
+            Assert.Contains("{\"code\":\"" + text + "\"}", File.ReadAllText(Path.Combine(folder, "POSLog", "AliPay_" + DateTime.Now.ToString("yyyy-MM-dd") + ".log")));
         }
     }
 }

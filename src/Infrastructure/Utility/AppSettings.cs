@@ -138,10 +138,11 @@ namespace TaldeLix.Infrastructure.Utility
                 doc.Load(AppConfig(sSetFileName));
                 XmlNode xn = doc.SelectSingleNode(sNode);
                 XmlElement xe1 = (XmlElement)xn.SelectSingleNode(sElem);
-                if (xe1 != null)
+                if (xe1 == null)
                 {
-                    xe1.SetAttribute(sSetValue, sValue);
+                    return false;
                 }
+                xe1.SetAttribute(sSetValue, sValue);
                 doc.Save(AppConfig(sSetFileName));
                 return true;
             }

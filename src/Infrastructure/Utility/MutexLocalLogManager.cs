@@ -37,6 +37,7 @@ namespace TaldeLix.Infrastructure.Utility
             string logPath = path + "\\" + filename;
             try
             {
+                lock (ObjLock)
                 {
                     if (!Directory.Exists(Path.GetDirectoryName(logPath)))
                     {

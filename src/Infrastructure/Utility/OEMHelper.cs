@@ -211,7 +211,7 @@ namespace TaldeLix.Infrastructure.Utility
 
         private static string GetValue(string key, string defaultValue)
         {
-            if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
+            if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0 && ds.Tables[0].Columns.Contains(key))
             {
                 return ds.Tables[0].Rows[0][key].ToString();
             }

@@ -92,9 +92,9 @@ namespace TaldeLix.Infrastructure.Utility
                             
                         });
                     }
-                    else if (value > _maxWorkCount)
+                    else if (value > _maxWorkCount && _workers.Count > 0)
                     {
-                        //线程数增加，添加线程
+                        //线程数增加，添加线程（未启动时由Start按线程数创建）
                         for (int i = _maxWorkCount; i < value; i++)
                         {
                             Thread t = CreateWorker();
@@ -184,6 +184,8 @@ namespace TaldeLix.Infrastructure.Utility
 
                 if (Thread.CurrentThread.Name == "Remove")
                 {
+                    //把唤醒信号交给其余线程
+                    _are.Set();
                     break;
                 }
                 taskData = null;
@@ -211,6 +213,7 @@ namespace TaldeLix.Infrastructure.Utility
         private Thread CreateWorker()
         {
             Thread t = new Thread(DoWork);
+            t.IsBackground = true;
             t.Priority = this.WorkPriority;
             return t;
         }

@@ -194,7 +194,7 @@ namespace TaldeLix.Infrastructure.Utility
             string fileFullPath = string.Format("POSLog\\AliPay_{0}.log", DateTime.Now.ToString("yyyy-MM-dd"));
 
             LocalLogManager llm = new LocalLogManager();
-            llm.WriteLog(new Sy_Applog() { Clog = string.Format(text, parmaes) }, fileFullPath);
+            llm.WriteLog(new Sy_Applog() { Clog = parmaes == null || parmaes.Length == 0 ? text : string.Format(text, parmaes) }, fileFullPath);
         }
         /// <summary>
         /// 写微信交易过程日志
@@ -205,7 +205,7 @@ namespace TaldeLix.Infrastructure.Utility
             string fileFullPath = string.Format("POSLog\\WechatPay_{0}.log", DateTime.Now.ToString("yyyy-MM-dd"));
 
             LocalLogManager llm = new LocalLogManager();
-            llm.WriteLog(new Sy_Applog() { Clog = string.Format(text, parmaes) }, fileFullPath);
+            llm.WriteLog(new Sy_Applog() { Clog = parmaes == null || parmaes.Length == 0 ? text : string.Format(text, parmaes) }, fileFullPath);
         }
 
         /// <summary>

@@ -719,12 +719,13 @@ namespace TaldeLix.Infrastructure.Utility
                         AutoRunKey = reg.OpenSubKey(tKey, true);
                         if (AutoRunKey == null)
                         {
-                            if (AutoRunSubKey != null)
-                            {
-                                //创建键
-                                AutoRunSubKey.CreateSubKey(keyItem, RegistryKeyPermissionCheck.ReadWriteSubTree);
-                                AutoRunKey = reg.OpenSubKey(tKey, true);
-                            }
+                            //创建键（从根键起，第一级也能创建）
+                            reg.CreateSubKey(tKey, RegistryKeyPermissionCheck.ReadWriteSubTree).Close();
+                            AutoRunKey = reg.OpenSubKey(tKey, true);
+                        }
+                        if (AutoRunSubKey != null)
+                        {
+                            AutoRunSubKey.Close();
                         }
                         AutoRunSubKey = AutoRunKey;
 
@@ -732,20 +733,31 @@ namespace TaldeLix.Infrastructure.Utility
                     }
                 }
                 AutoRunKey.SetValue(sSubKey, sValue, regKind);
+                AutoRunKey.Close();
                 return "";
             }
-            AutoRunKey = reg.OpenSubKey(sKey, true);
-            return Nullstr(AutoRunKey.GetValue(sSubKey, sValue,RegistryValueOptions.None));
+            AutoRunKey = reg.OpenSubKey(sKey, false);
+            if (AutoRunKey == null)
+            {
+                return Nullstr(sValue);
+            }
+            using (AutoRunKey)
+            {
+                return Nullstr(AutoRunKey.GetValue(sSubKey, sValue, RegistryValueOptions.None));
+            }
         }
 
         public static string[] GetRegValueNames(RegistryKey reg, string sKey)
         {
-            RegistryKey AutoRunKey = reg.OpenSubKey(sKey, true);
+            RegistryKey AutoRunKey = reg.OpenSubKey(sKey, false);
             if (AutoRunKey == null)
             {
                 return null;
             }
-            return AutoRunKey.GetValueNames();
+            using (AutoRunKey)
+            {
+                return AutoRunKey.GetValueNames();
+            }
         }
         #endregion
 
