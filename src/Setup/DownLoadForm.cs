@@ -116,6 +116,12 @@ namespace TaldeLix.Setup
             int i;
             for (i = 0; i < DownLoadFiles.Count; i++)
             {
+                //已取消则停止下载
+                if (sender != null && bwDownLoad.CancellationPending)
+                {
+                    e.Cancel = true;
+                    return;
+                }
 
                 #region 1、检测文件准备下载
                 EnsureInDownLoadPath(DownLoadFiles[i].Name);
@@ -216,6 +222,11 @@ namespace TaldeLix.Setup
                             bool flag = false;
                             do
                             {
+                                if (sender != null && bwDownLoad.CancellationPending)
+                                {
+                                    e.Cancel = true;
+                                    return;
+                                }
                                 if (_proxy.Setting.IsWebProxyPort)
                                 {
                                     try
@@ -324,13 +335,16 @@ namespace TaldeLix.Setup
                 }
                 try
                 {
+                    ////移除只读属性（写入前）
+                    FileInfo fileInfo = new FileInfo(DownLoadPath + DownLoadFiles[i].Name);
+                    if (fileInfo.Exists)
+                    {
+                        fileInfo.IsReadOnly = false;
+                    }
                     using (StreamWriter sw = new StreamWriter(DownLoadPath + DownLoadFiles[i].Name, false))
                     {
                         //如果没有这个文件就创建一个
                     }
-                    ////移除只读属性
-                    FileInfo fileInfo = new FileInfo(DownLoadPath + DownLoadFiles[i].Name);
-                    fileInfo.IsReadOnly = false;
                     using (FileStream fs = new FileStream(DownLoadPath + DownLoadFiles[i].Name, FileMode.Create, FileAccess.Write))
                     {
                         fs.Write(fileBytes, 0, fileBytes.Length);

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using TaldeLix.Infrastructure.Model;
 using TaldeLix.Infrastructure.Request;
 using TaldeLix.Infrastructure.Utility;
@@ -86,6 +88,29 @@ namespace TaldeLix.Tests
             Assert.Equal("mysqld", File.ReadAllText(Path.Combine(target, "mysql", "bin", "mysqld.exe")));
             Assert.Contains("\\mysql\\bin\\mysqld.exe --install K9_MySQL", File.ReadAllText(log));
             Assert.Contains("net start K9_MySQL", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void CancelStopsTheDownload()
+        {
+            var form = new DownLoadForm
+            {
+                Proxy = TestServer.WebProxy(TestServer.ServerPort),
+                InstallPort = TestServer.UpgradePort,
+                DownLoadFiles = HttpFileList("Client"),
+                DownLoadPath = target + "\\"
+            };
+            var cancel = (Button)form.Controls.Find("btnCancel", false)[0];
+            form.Load += (sender, e) => cancel.PerformClick();
+            Assert.Equal(DialogResult.Cancel, form.ShowDialog());
+            for (int i = 0; i < 20; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+            // The download stopped as cancelled: it did not go on, nor end in an error ("关闭").
+            Assert.Empty(Directory.GetFiles(target, "*", SearchOption.AllDirectories));
+            Assert.Equal("正在取消", cancel.Text);
         }
 
         [Fact]
