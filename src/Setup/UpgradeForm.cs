@@ -103,12 +103,13 @@ namespace TaldeLix.Setup
                 try
                 {
                     dlf.bwDownLoad_DoWork(null, null);
+                    //下载完成才替换文件
+                    CreateBatUpgradeMainFile(dirPath);
                 }
                 catch (Exception ex)
                 {
                     SysLog.WriteLocalErrLog(" dlf.bwDownLoad_DoWork(null, null):" + ex.Message);
                 }
-                CreateBatUpgradeMainFile(dirPath);
             }
             else
             {
@@ -197,7 +198,7 @@ namespace TaldeLix.Setup
                     sw.WriteLine("TaldeLix.ServiceMgr.exe");
                     sw.WriteLine("exit");
                     sw.WriteLine(":showmsg");
-                    sw.WriteLine("替换文件发生错误,请手工替换temp文件夹文件到根目录后,重启服务!");
+                    sw.WriteLine("echo 替换文件发生错误,请手工替换temp文件夹文件到根目录后,重启服务!");
                     sw.Close();
                 }
                 ProcessStartInfo startInfo = new ProcessStartInfo();
@@ -260,8 +261,8 @@ namespace TaldeLix.Setup
                                             Thread.Sleep(1000);
                                         }
                                     }
+                                    continue;
                                 }
-                                continue;
                             }
                         }
                         if (!IsFinshRunSvc && MessageBox.Show("替换文件【" + destFile + "】发生错误。请检查此文件被其他程序占用，后重试。", "更新文件", MessageBoxButtons.RetryCancel, MessageBoxIcon.Information) ==

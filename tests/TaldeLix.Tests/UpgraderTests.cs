@@ -84,6 +84,11 @@ namespace TaldeLix.Tests
             Assert.Equal("client", File.ReadAllText(Path.Combine(dir, "temp", "TaldeLix.Client.exe")));
             Assert.Equal("report", File.ReadAllText(Path.Combine(dir, "temp", "Plugins", "Report.dll")));
             Assert.Contains(string.Format("xcopy \"{0}\\temp\" \"{0}\" /E /Y", dir), File.ReadAllText(Path.Combine(dir, "Upgrade.bat")));
+
+            // A download that fails writes no batch to copy temp/ over the installation.
+            string failed = PrepareFolder();
+            RunUpgrader(failed, "\"upgradefiles=[{'Name':'Missing.dll','MD5':'x','Size':1,'GZipSize':0}]\" runpath=" + Path.Combine(failed, "TaldeLix.WindowsService.exe"));
+            Assert.False(File.Exists(Path.Combine(failed, "Upgrade.bat")));
         }
     }
 }
