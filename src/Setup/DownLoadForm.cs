@@ -207,6 +207,11 @@ namespace TaldeLix.Setup
                         }
                         while (size > offset)
                         {
+                            if (sender != null && bwDownLoad.CancellationPending)
+                            {
+                                e.Cancel = true;
+                                return;
+                            }
                             if (sender != null)
                             {
                                 this.Invoke(new Action(() =>
