@@ -10,63 +10,61 @@ namespace TaldeLix.Infrastructure
     public class CompressEncoder : MessageEncoder
     {
         CompressEncoderFactory factory;
-        MessageEncoder innserEncoder;
+        MessageEncoder innerEncoder;
 
         public CompressEncoder(CompressEncoderFactory encoderFactory)
         {
             this.factory = encoderFactory;
-            this.innserEncoder = factory.InnerMessageEncodingBindingElement.CreateMessageEncoderFactory().Encoder;
+            this.innerEncoder = factory.InnerMessageEncodingBindingElement.CreateMessageEncoderFactory().Encoder;
         }
 
         public override string ContentType
         {
-            get { return this.innserEncoder.ContentType; }
+            get { return this.innerEncoder.ContentType; }
         }
 
         public override string MediaType
         {
-            get { return this.innserEncoder.MediaType; }
+            get { return this.innerEncoder.MediaType; }
         }
 
         public override MessageVersion MessageVersion
         {
-            get { return this.innserEncoder.MessageVersion; }
+            get { return this.innerEncoder.MessageVersion; }
         }
 
         public override bool IsContentTypeSupported(string contentType)
         {
-            return this.innserEncoder.IsContentTypeSupported(contentType);
+            return this.innerEncoder.IsContentTypeSupported(contentType);
         }
 
         public override T GetProperty<T>()
         {
-            return this.innserEncoder.GetProperty<T>();
+            return this.innerEncoder.GetProperty<T>();
         }
 
         public override Message ReadMessage(ArraySegment<byte> buffer, BufferManager bufferManager, string contentType)
         {
             ArraySegment<byte> deCompressedSample = DecompressBuffer(buffer, bufferManager, factory.MaxReceivedMessageSize);
-            Message message = this.innserEncoder.ReadMessage(deCompressedSample, bufferManager);
+            Message message = this.innerEncoder.ReadMessage(deCompressedSample, bufferManager);
             message.Properties.Encoder = this;
             return message;
         }
 
         public override ArraySegment<byte> WriteMessage(Message message, int maxMessageSize, BufferManager bufferManager, int messageOffset)
         {
-            ArraySegment<byte> buffer = this.innserEncoder.WriteMessage(message, maxMessageSize, bufferManager, messageOffset);
-            ArraySegment<byte> compressedbuffer = CompressBuffer(buffer, bufferManager, messageOffset);
-            return compressedbuffer;
+            ArraySegment<byte> buffer = this.innerEncoder.WriteMessage(message, maxMessageSize, bufferManager, messageOffset);
+            return CompressBuffer(buffer, bufferManager, messageOffset);
         }
 
         public override Message ReadMessage(Stream stream, int maxSizeOfHeaders, string contentType)
         {
-            Message msg = this.innserEncoder.ReadMessage(stream, maxSizeOfHeaders, contentType);
-            return msg;
+            return this.innerEncoder.ReadMessage(stream, maxSizeOfHeaders, contentType);
         }
 
         public override void WriteMessage(Message message, Stream stream)
         {
-            this.innserEncoder.WriteMessage(message, stream);
+            this.innerEncoder.WriteMessage(message, stream);
         }
 
         static ArraySegment<byte> CompressBuffer
@@ -84,10 +82,7 @@ namespace TaldeLix.Infrastructure
                 Array.Copy(compressedBytes, 0, bufferedBytes, 0, compressedBytes.Length);
                 bufferManager.ReturnBuffer(buffer.Array);
 
-                ArraySegment<byte> byteArray = new ArraySegment<byte>(bufferedBytes, messageOffset, compressedBytes.Length - messageOffset);
-                bufferedBytes = null;
-                compressedBytes = null;
-                return byteArray;
+                return new ArraySegment<byte>(bufferedBytes, messageOffset, compressedBytes.Length - messageOffset);
             }
         }
 
@@ -124,15 +119,12 @@ namespace TaldeLix.Infrastructure
                 Array.Copy(buffer.Array, 0, bufferManagerBuffer, 0, buffer.Offset);
                 Array.Copy(decompressedBytes, 0, bufferManagerBuffer,
                            buffer.Offset, decompressedBytes.Length);
-                ArraySegment<byte> lastArraySegemnt = new ArraySegment<byte>(bufferManagerBuffer,
+                ArraySegment<byte> decompressedSegment = new ArraySegment<byte>(bufferManagerBuffer,
                                                                             buffer.Offset,
                                                                             decompressedBytes.Length);
 
                 bufferManager.ReturnBuffer(buffer.Array);
-                tempBuffer = null;
-                bufferManagerBuffer = null;
-                decompressedBytes = null;
-                return lastArraySegemnt;
+                return decompressedSegment;
             }
         }
 

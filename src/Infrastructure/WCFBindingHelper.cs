@@ -12,11 +12,11 @@ namespace TaldeLix.Infrastructure
 
         static WCFBindingHelper()
         {
-            string primaryDatabaseFilePathString = System.Reflection.Assembly.GetExecutingAssembly().Location;
+            string assemblyPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
 
-            string TaldeLix_ClientFolder = primaryDatabaseFilePathString.Substring(0, primaryDatabaseFilePathString.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+            string assemblyFolder = assemblyPath.Substring(0, assemblyPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
-            if (System.IO.File.Exists(TaldeLix_ClientFolder + "\\NO_HTTP_COMPRESS.txt"))
+            if (System.IO.File.Exists(assemblyFolder + "\\NO_HTTP_COMPRESS.txt"))
             {
                 ENABLE_HTTP_COMPRESS = false;
             }
@@ -26,7 +26,7 @@ namespace TaldeLix.Infrastructure
         {
             List<BindingElement> elements = new List<BindingElement>();
 
-            HttpTransportBindingElement orHttpListenerElement
+            HttpTransportBindingElement httpTransportElement
                 = new HttpTransportBindingElement()
                 {
                     MaxReceivedMessageSize = int.MaxValue,
@@ -54,7 +54,7 @@ namespace TaldeLix.Infrastructure
                 elements.Add(MsgEncBindingElement);
             }
 
-            elements.Add(orHttpListenerElement);
+            elements.Add(httpTransportElement);
 
             return new System.ServiceModel.Channels.CustomBinding(elements) { ReceiveTimeout = new TimeSpan(0, 120, 0), SendTimeout = new TimeSpan(0, 120, 0) };
         }

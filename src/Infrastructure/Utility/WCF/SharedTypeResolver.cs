@@ -23,12 +23,12 @@ namespace TaldeLix.Infrastructure.Utility.WCF
         {
             //目前使用固定的动态类型查找BUSINESS.DLL
 
-            string primaryDatabaseFilePathString = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            string TaldeLix_ClientFolder = primaryDatabaseFilePathString.Substring(0, primaryDatabaseFilePathString.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
-            string bussinessPath = TaldeLix_ClientFolder + "\\TaldeLix.SYSBusiness.dll";
-            if (System.IO.File.Exists(bussinessPath))
+            string assemblyPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
+            string assemblyFolder = assemblyPath.Substring(0, assemblyPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+            string businessPath = assemblyFolder + "\\TaldeLix.SYSBusiness.dll";
+            if (System.IO.File.Exists(businessPath))
             {
-                System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFile(bussinessPath);
+                System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFile(businessPath);
                 Type type = assembly.GetType("TaldeLix.SYSBusiness.Core.DynamicBusinessProcesser");
                 if (type != null)
                 {
@@ -46,9 +46,7 @@ namespace TaldeLix.Infrastructure.Utility.WCF
 
                         dynamicLoadingCommands.Add(System.Linq.Expressions.Expression.Convert(expectedType, typeof(Type)));
                         System.Linq.Expressions.BlockExpression block = System.Linq.Expressions.Expression.Block(new List<System.Linq.Expressions.ParameterExpression>() { expectedType }, dynamicLoadingCommands);
-                        Func<string, Type> getServerRequestType = System.Linq.Expressions.Expression.Lambda<Func<string, Type>>(block, new System.Linq.Expressions.ParameterExpression[] { typeNameParameter }).Compile();
-
-                        GetServerRequestType = getServerRequestType;
+                        GetServerRequestType = System.Linq.Expressions.Expression.Lambda<Func<string, Type>>(block, new System.Linq.Expressions.ParameterExpression[] { typeNameParameter }).Compile();
                     }
                 }
             }
@@ -85,8 +83,7 @@ namespace TaldeLix.Infrastructure.Utility.WCF
                     typeName = typeName.Substring(typeName.LastIndexOf(".") + 1);
                 }
 
-                Type type = GetServerRequestType(typeName);
-                return type;
+                return GetServerRequestType(typeName);
             }
 
             return null;
@@ -110,9 +107,7 @@ namespace TaldeLix.Infrastructure.Utility.WCF
                         }
 
                         //数据实体类是公共的
-                        Type type = assembly.GetExportedTypes().FirstOrDefault(t => t.Name == typeName);
-
-                        return type;
+                        return assembly.GetExportedTypes().FirstOrDefault(t => t.Name == typeName);
                     }
                 }
             }
