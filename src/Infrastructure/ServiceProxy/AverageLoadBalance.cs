@@ -31,7 +31,7 @@ namespace TaldeLix.Infrastructure.ServiceProxy
             {
                 if (type == "Report")
                 {
-                    if (request as IAuthorizeRequest != null)
+                    if (request is IAuthorizeRequest)
                     {
                         IAuthorizeRequest authRequest = request as IAuthorizeRequest;
                         if (authRequest.LoginState != null && !string.IsNullOrWhiteSpace(authRequest.LoginState.ReportIPPort))
@@ -79,7 +79,7 @@ namespace TaldeLix.Infrastructure.ServiceProxy
             }
             ServiceInfo service = null;
             //主服务情况专用：当请求是元数据调用时。则查询主服务标记为主服务的的服务
-            if (request is IDMSMasterServiceRequest || request as IPOSMasterServiceRequest != null)
+            if (request is IDMSMasterServiceRequest || request is IPOSMasterServiceRequest)
             {
                 // Master-service requests always go to the master of that type; First throws if no
                 // master is marked.
@@ -94,19 +94,19 @@ namespace TaldeLix.Infrastructure.ServiceProxy
                     if (diServices[type].Count > 1)//当该类型服务数量大于1时，则轮询服务
                     {
                         ServiceInfo tempService = null;
-                        List<ServiceInfo> masterList = Services.Where(s => s.ServiceType == type && s.IsMaster == false).ToList();
-                        if (masterList.Count > 0)
+                        List<ServiceInfo> nonMasterList = Services.Where(s => s.ServiceType == type && s.IsMaster == false).ToList();
+                        if (nonMasterList.Count > 0)
                         {
                             if (!MasterIndex.ContainsKey(type))
                             {
                                 MasterIndex[type] = 0;
                             }
                             MasterIndex[type]++;
-                            if (MasterIndex[type] >= masterList.Count)
+                            if (MasterIndex[type] >= nonMasterList.Count)
                             {
                                 MasterIndex[type] = 0;
                             }
-                            tempService = masterList[MasterIndex[type]];
+                            tempService = nonMasterList[MasterIndex[type]];
                         }
                         if (tempService != null)
                         {

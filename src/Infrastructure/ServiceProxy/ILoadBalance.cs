@@ -43,11 +43,11 @@ namespace TaldeLix.Infrastructure.ServiceProxy
                     return "POS";
                 }
             }
-            if (request as IPOSMasterServiceRequest != null)
+            if (request is IPOSMasterServiceRequest)
             {
                 return "POS";
             }
-            else if (request as IReportServiceRequest != null)
+            else if (request is IReportServiceRequest)
             {
                 IReportServiceRequest r = request as IReportServiceRequest;
                 if (!r.NotInvokeReportService)
@@ -59,7 +59,7 @@ namespace TaldeLix.Infrastructure.ServiceProxy
                     }
                 }
             }
-            if (request as IExportServiceRequest  != null)
+            if (request is IExportServiceRequest)
             {
                 return "Report";
             }

@@ -45,9 +45,7 @@ namespace TaldeLix.Infrastructure.ServiceProxy
             {
                 request.TraceID = Guid.NewGuid().ToString();
             }
-            BaseResponse response = null;
-            response = SyncExecute(address, request, setting);
-            return response;
+            return SyncExecute(address, request, setting);
         }
 
         #region 同步调用
@@ -78,37 +76,37 @@ namespace TaldeLix.Infrastructure.ServiceProxy
             }
             // Checks run in order and later ones override earlier ones: a request that is both an
             // install request and a master-service request ends up with the master path.
-            if (request as TestConnectServerRequest != null)
+            if (request is TestConnectServerRequest)
             {
                 urlPara = (request as TestConnectServerRequest).ClinetType == 0 ? "/dms" : "/pos";
             }
-            else if (request as GetInstallAccountListRequest != null)
+            else if (request is GetInstallAccountListRequest)
             {
                 urlPara = (request as GetInstallAccountListRequest).ClinetType == 0 ? "/dms" : "/pos";
             }
             //安装POS需要先连接POS服务器
-            else if (request is ValidInstallPOSShopRequest || request is ValidInstallLocalPOSMachineRequest || request as ValidInstallPOSMachineRequest != null)
+            else if (request is ValidInstallPOSShopRequest || request is ValidInstallLocalPOSMachineRequest || request is ValidInstallPOSMachineRequest)
             {
                 urlPara = "/pos";
             }
-            else if (request as GetInstallFileInfoRequest != null)
+            else if (request is GetInstallFileInfoRequest)
             {
                 urlPara = "/install";
             }
-            if (request as IDMSMasterServiceRequest != null)
+            if (request is IDMSMasterServiceRequest)
             {
                 urlPara = "/dmsmaster";
             }
             // "/posmaster" wins over "/dmsmaster" when a request implements both interfaces.
-            if (request as IPOSMasterServiceRequest != null)
+            if (request is IPOSMasterServiceRequest)
             {
                 urlPara = "/posmaster";
             }
-            else if (request as IExportServiceRequest != null)
+            else if (request is IExportServiceRequest)
             {
                 urlPara = "/export";
             }
-            else if (request as IReportServiceRequest != null)
+            else if (request is IReportServiceRequest)
             {
                 // A report request that opts out of the report service keeps whatever path was
                 // chosen earlier.
@@ -129,7 +127,7 @@ namespace TaldeLix.Infrastructure.ServiceProxy
                 using (var context = new OperationContextScope(channel as IContextChannel))
                 {
                     //写入客户端帐套
-                    if (request as IAuthorizeRequest != null)
+                    if (request is IAuthorizeRequest)
                     {
                         if ((request as IAuthorizeRequest).LoginState != null)
                         {
@@ -261,7 +259,7 @@ namespace TaldeLix.Infrastructure.ServiceProxy
                 //设置方法描述里的对象图最大数量
                 foreach (OperationDescription od in factory.Endpoint.Contract.Operations)
                 {
-                    DataContractSerializerOperationBehavior dataContractBehavior = od.Behaviors.Find<DataContractSerializerOperationBehavior>() as DataContractSerializerOperationBehavior;
+                    DataContractSerializerOperationBehavior dataContractBehavior = od.Behaviors.Find<DataContractSerializerOperationBehavior>();
                     if (dataContractBehavior != null)
                     {
                         // Removes the object-graph item limit so large responses do not fail to
