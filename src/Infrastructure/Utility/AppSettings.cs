@@ -21,7 +21,7 @@ namespace TaldeLix.Infrastructure.Utility
             return System.IO.File.Exists(AppConfig(sSetFileName));
         }
 
-        #region TB
+        #region appSettings节点的键值
 
         /// 获取配置文件的值
         /// <summary>
@@ -100,7 +100,7 @@ namespace TaldeLix.Infrastructure.Utility
         }
         #endregion
 
-        #region TC
+        #region 指定节点元素的属性
         public static string GetValue(string sSetFileName, string sNode, string sElem, string sGetValue)
         {
             XmlDocument doc = new XmlDocument();
@@ -153,7 +153,7 @@ namespace TaldeLix.Infrastructure.Utility
         }
         #endregion
 
-        #region TD
+        #region 其它类型配置文件
         /// <summary>
         /// 获取其它类型配置文件的值
         /// </summary>
@@ -167,11 +167,11 @@ namespace TaldeLix.Infrastructure.Utility
                 XmlDocument xDoc = new XmlDocument();
                 xDoc.XmlResolver = null;
                 xDoc.Load(AppConfigFileName);
-                XmlNode xNodee;
-                xNodee = xDoc.SelectSingleNode(AppConfigString);
-                if (xNodee != null)
+                XmlNode xNode;
+                xNode = xDoc.SelectSingleNode(AppConfigString);
+                if (xNode != null)
                 {
-                    return xNodee.InnerText;
+                    return xNode.InnerText;
                 }
                 return "";
             }
@@ -194,11 +194,11 @@ namespace TaldeLix.Infrastructure.Utility
                 XmlDocument xDoc = new XmlDocument();
                 xDoc.XmlResolver = null;
                 xDoc.Load(AppConfigFileName);
-                XmlNode xNodee;
-                xNodee = xDoc.SelectSingleNode(AppConfigString);
-                if (xNodee != null)
+                XmlNode xNode;
+                xNode = xDoc.SelectSingleNode(AppConfigString);
+                if (xNode != null)
                 {
-                    xNodee.InnerText = AppValue;
+                    xNode.InnerText = AppValue;
                     xDoc.Save(AppConfigFileName);
                     return true;
                 }

@@ -31,8 +31,7 @@ namespace TaldeLix.Infrastructure.Utility
         {
 
             string location = Assembly.GetExecutingAssembly().Location;
-            string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
-            string path = fullPath2;
+            string path = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
 
             string logPath = path + "\\" + filename;
             try
@@ -60,9 +59,6 @@ namespace TaldeLix.Infrastructure.Utility
             catch (Exception)
             {
 
-            }
-            finally
-            {
             }
         }
 

@@ -122,9 +122,9 @@ namespace TaldeLix.Infrastructure.Utility
         public static bool IsWriteLog() 
         {
             string location = Assembly.GetExecutingAssembly().Location;
-            string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar)) + @"\AppService.config";
+            string configPath = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar)) + @"\AppService.config";
             int NoBugJournalPort = 0;
-            int.TryParse(AppSettings.GetValue(fullPath2, "NoBugJournalPort"), out NoBugJournalPort);
+            int.TryParse(AppSettings.GetValue(configPath, "NoBugJournalPort"), out NoBugJournalPort);
 
             if (NoBugJournalPort == 0)
             {
@@ -217,8 +217,7 @@ namespace TaldeLix.Infrastructure.Utility
             try
             {
                 string location = Assembly.GetExecutingAssembly().Location;
-                string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
-                string path = fullPath2;
+                string path = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
 
                 string logPath = path + "\\Log\\"+ filename + ".log";
                 string logBakPath = path + "\\Log\\" + filename + "_bak.log";
@@ -257,8 +256,7 @@ namespace TaldeLix.Infrastructure.Utility
                 try
                 {
                     string location = Assembly.GetExecutingAssembly().Location;
-                    string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
-                    string path = fullPath2;
+                    string path = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
 
                     string logPath = path + "\\Log\\" + filename + ".log";
                     string logBakPath = path + "\\Log\\" + filename + "_bak.log";
@@ -295,8 +293,7 @@ namespace TaldeLix.Infrastructure.Utility
         {
             string fileFullPath = string.Format("Log\\{0}日志_{1}.log", file_Name, DateTime.Now.ToString("yyyy-MM-dd"));
             string location = AppDomain.CurrentDomain.BaseDirectory;
-            string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
-            string path = fullPath2;
+            string path = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
             string logPath = path + "\\" + fileFullPath;
 
             try
@@ -336,8 +333,7 @@ namespace TaldeLix.Infrastructure.Utility
             {
                 string fileFullPath = string.Format("Log\\{0}日志_{1}.log", file_Name, DateTime.Now.ToString("yyyy-MM-dd"));
                 string location = AppDomain.CurrentDomain.BaseDirectory;
-                string fullPath2 = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
-                string path = fullPath2;
+                string path = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
                 string logPath = path + "\\" + fileFullPath;
 
                 try
