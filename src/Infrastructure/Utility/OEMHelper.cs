@@ -222,8 +222,7 @@ namespace TaldeLix.Infrastructure.Utility
         {
             if (!string.IsNullOrWhiteSpace(base64Str))
             {
-                byte[] bytes = Convert.FromBase64String(base64Str);
-                return bytes;
+                return Convert.FromBase64String(base64Str);
             }
             return null;
         }
