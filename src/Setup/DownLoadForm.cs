@@ -99,8 +99,6 @@ namespace TaldeLix.Setup
             #region 下载文件初始化
             byte[] fileBytes;
             string geturl = "";
-            string exePath = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            string exeDir = exePath.Substring(0, exePath.LastIndexOf(Path.DirectorySeparatorChar));
             GZip.CreateDirectory(DownLoadPath);
             int size;
             int offset;
@@ -135,7 +133,7 @@ namespace TaldeLix.Setup
                     {
                         //文件存在，MD5相同 操作下一条
                         //判断文件MD5
-                        if (new FileMD5Info { MD5 = FileHelper.GetMD5(getFilePath) }.MD5 == DownLoadFiles[i].MD5)
+                        if (FileHelper.GetMD5(getFilePath) == DownLoadFiles[i].MD5)
                         {
                             if (getFilePath != downLoadFile)
                             {
@@ -148,8 +146,8 @@ namespace TaldeLix.Setup
                         {
                             if (DownLoadFiles[i].MD5 == "")
                             {
-                                Int32 hadDownLoadFileSzie = (Int32)new FileInfo(getFilePath).Length;
-                                if (hadDownLoadFileSzie == DownLoadFiles[i].Size)
+                                Int32 hadDownLoadFileSize = (Int32)new FileInfo(getFilePath).Length;
+                                if (hadDownLoadFileSize == DownLoadFiles[i].Size)
                                 {
                                     if (getFilePath != downLoadFile)
                                     {
@@ -161,8 +159,6 @@ namespace TaldeLix.Setup
                             }
                         }
                     }
-                    DirectoryInfo dr = new DirectoryInfo(DownLoadPath);
-
                     string parentFilePath = Path.GetFullPath(DownLoadPath + @"\..\") + DownLoadFiles[i].Name;
                     if (parentFilePath == getFilePath)
                     {
@@ -180,7 +176,6 @@ namespace TaldeLix.Setup
                 {
                     this.bwDownLoad.ReportProgress(i, "正在下载：" + DownLoadFiles[i].Name);
                 }
-                string updateExePath = exeDir + "\\Upgrader.exe";
                 #endregion
                 #region 2、下载文件
                 #region 新版本下载

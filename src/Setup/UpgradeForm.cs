@@ -46,12 +46,12 @@ namespace TaldeLix.Setup
 
             int upgradePort = 0;
 
-            var PSetting = new ProxySetting();
+            var setting = new ProxySetting();
 
             if (AppSettings.ExistsFile(ConfigFileName))
             {
-                PSetting.IP = AppSettings.GetValue(ConfigFileName, "ServerIP");
-                PSetting.Port = Convert.ToInt32(AppSettings.GetValue(ConfigFileName, "ServerPort"));
+                setting.IP = AppSettings.GetValue(ConfigFileName, "ServerIP");
+                setting.Port = Convert.ToInt32(AppSettings.GetValue(ConfigFileName, "ServerPort"));
                 if (!string.IsNullOrWhiteSpace(AppSettings.GetValue(ConfigFileName, "UpgradePort")))
                 {
                     upgradePort = Convert.ToInt32(AppSettings.GetValue(ConfigFileName, "UpgradePort"));
@@ -63,13 +63,13 @@ namespace TaldeLix.Setup
 
                 if (AppSettings.GetValue(ConfigFileName, "POSMode") == "1" || AppSettings.GetValue(ConfigFileName, "POSMode") == "")
                 {
-                    PSetting.IP = AppSettings.GetValue(ConfigFileName, "DMSServerIP");
-                    PSetting.Port = Convert.ToInt32(AppSettings.GetValue(ConfigFileName, "DMSServerPort"));
+                    setting.IP = AppSettings.GetValue(ConfigFileName, "DMSServerIP");
+                    setting.Port = Convert.ToInt32(AppSettings.GetValue(ConfigFileName, "DMSServerPort"));
                 }
                 else
                 {
-                    PSetting.IP = AppSettings.GetValue(ConfigFileName, "LocalServiceIP");
-                    PSetting.Port = Convert.ToInt32(AppSettings.GetValue(ConfigFileName, "LocalServicePort"));
+                    setting.IP = AppSettings.GetValue(ConfigFileName, "LocalServiceIP");
+                    setting.Port = Convert.ToInt32(AppSettings.GetValue(ConfigFileName, "LocalServicePort"));
                 }
 
                 if (!string.IsNullOrWhiteSpace(AppSettings.GetValue(ConfigFileName, "UpgradePort")))
@@ -78,7 +78,7 @@ namespace TaldeLix.Setup
                 }
             }
 
-            Proxy.ApplySetting(PSetting);
+            Proxy.ApplySetting(setting);
 
             List<FileMD5Info> lstFiles;
             var serializer = new DataContractJsonSerializer(typeof(List<FileMD5Info>));
@@ -205,7 +205,7 @@ namespace TaldeLix.Setup
                 startInfo.FileName = strFileName;
                 startInfo.UseShellExecute = true;
                 startInfo.ErrorDialog = true;
-                Process proc = Process.Start(startInfo);
+                Process.Start(startInfo);
             }
             catch (Exception ex)
             {
@@ -235,7 +235,6 @@ namespace TaldeLix.Setup
                         {
                             var fl = new FileInfo(destFile);
                             fl.IsReadOnly = false;
-                            fl = null;
                         }
                         catch (Exception)
                         {
