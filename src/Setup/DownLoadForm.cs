@@ -114,10 +114,8 @@ namespace TaldeLix.Setup
             int i;
             for (i = 0; i < DownLoadFiles.Count; i++)
             {
-                //已取消则停止下载
-                if (sender != null && bwDownLoad.CancellationPending)
+                if (IsCancelled(sender, e))
                 {
-                    e.Cancel = true;
                     return;
                 }
 
@@ -202,9 +200,8 @@ namespace TaldeLix.Setup
                         }
                         while (size > offset)
                         {
-                            if (sender != null && bwDownLoad.CancellationPending)
+                            if (IsCancelled(sender, e))
                             {
-                                e.Cancel = true;
                                 return;
                             }
                             if (sender != null)
@@ -222,9 +219,8 @@ namespace TaldeLix.Setup
                             bool flag = false;
                             do
                             {
-                                if (sender != null && bwDownLoad.CancellationPending)
+                                if (IsCancelled(sender, e))
                                 {
-                                    e.Cancel = true;
                                     return;
                                 }
                                 if (_proxy.Setting.IsWebProxyPort)
@@ -387,6 +383,18 @@ namespace TaldeLix.Setup
                 }
             }
             #endregion
+        }
+        /// <summary>
+        /// 已取消则停止下载
+        /// </summary>
+        private bool IsCancelled(object sender, DoWorkEventArgs e)
+        {
+            if (sender != null && bwDownLoad.CancellationPending)
+            {
+                e.Cancel = true;
+                return true;
+            }
+            return false;
         }
         public bool DownLoadMySql(string fileName, object sender)
         {
