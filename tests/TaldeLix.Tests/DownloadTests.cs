@@ -40,16 +40,20 @@ namespace TaldeLix.Tests
             }
         }
 
-        void Download(List<FileMD5Info> files)
+        DownLoadForm NewForm(List<FileMD5Info> files)
         {
-            var form = new DownLoadForm
+            return new DownLoadForm
             {
                 Proxy = TestServer.WebProxy(TestServer.ServerPort),
                 InstallPort = TestServer.UpgradePort,
                 DownLoadFiles = files,
                 DownLoadPath = target + "\\"
             };
-            form.bwDownLoad_DoWork(null, null);
+        }
+
+        void Download(List<FileMD5Info> files)
+        {
+            NewForm(files).bwDownLoad_DoWork(null, null);
         }
 
         void AssertLanded(params string[] names)
@@ -93,13 +97,7 @@ namespace TaldeLix.Tests
         [Fact]
         public void CancelStopsTheDownload()
         {
-            var form = new DownLoadForm
-            {
-                Proxy = TestServer.WebProxy(TestServer.ServerPort),
-                InstallPort = TestServer.UpgradePort,
-                DownLoadFiles = HttpFileList("Client"),
-                DownLoadPath = target + "\\"
-            };
+            var form = NewForm(HttpFileList("Client"));
             var cancel = (Button)form.Controls.Find("btnCancel", false)[0];
             form.Load += (sender, e) => cancel.PerformClick();
             Assert.Equal(DialogResult.Cancel, form.ShowDialog());
